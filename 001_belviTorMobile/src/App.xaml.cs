@@ -1,0 +1,22 @@
+using Microsoft.Extensions.Localization;
+using belviTor.Mobile.Shared.Features.Settings.Middleware;
+using Sentry.Protocol.Envelopes;
+using Microsoft.Extensions.Configuration;
+using belviTor.Mobile.Services;
+using Microsoft.Maui.Devices.Sensors;
+
+namespace belviTor.Mobile
+{
+    public partial class App : Application
+    {
+        public App()
+        {
+            InitializeComponent();
+        }
+
+        protected override Window CreateWindow(IActivationState activationState)
+        {
+            return new Window(new MainPage());
+        }
+    }
+}

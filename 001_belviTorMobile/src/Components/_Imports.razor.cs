@@ -1,0 +1,11 @@
+using Microsoft.AspNetCore.Components;
+
+namespace belviTor.Mobile.Components
+{
+    public class _Imports
+    {
+        protected void Execute()
+        {
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using Android.Content;
+using belviTor.Mobile.Shared.Features.Common.Services.DeviceIdentification;
+using System;
+using System.Text;
+
+namespace belviTor.Mobile.Platforms.Android
+{
+    public class DeviceService : IDeviceService
+    {
+        public string GetDeviceIdentifier()
+        {
+            return global::Android.Provider.Settings.Secure.GetString(Microsoft.Maui.ApplicationModel.Platform.CurrentActivity?.ContentResolver, global::Android.Provider.Settings.Secure.AndroidId) ?? String.Empty;
+        }
+
+        public string GetDeviceName()
+        {
+            var result = String.Empty;
+
+            var manufactorer = global::Android.OS.Build.Manufacturer ?? "-";
+            var model = global::Android.OS.Build.Model ?? "-";
+            var name = global::Android.Provider.Settings.Global.GetString(Microsoft.Maui.ApplicationModel.Platform.CurrentActivity?.ContentResolver, global::Android.Provider.Settings.Global.DeviceName);
+
+            if (model.StartsWith(manufactorer, StringComparison.CurrentCultureIgnoreCase))
+            {
+                result = model;
+            }
+            else
+            {
+                result = manufactorer + " " + model;
+            }
+
+            if (!String.IsNullOrWhiteSpace(name))
+            {
+                result = "(" + name + ") " + result;
+            }
+
+            return result;
+        }
+    }
+}

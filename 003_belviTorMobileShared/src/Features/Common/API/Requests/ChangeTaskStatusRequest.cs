@@ -1,0 +1,9 @@
+using belviTor.Mobile.Shared.Features.Common.API.Enums;
+
+namespace belviTor.Mobile.Shared.Features.Common.API.Requests;
+
+public class ChangeTaskStatusRequest
+{
+    public required IEnumerable<string> TaskGuids { get; set; }
+    public required TaskStatus NewStatus { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace belviTor.Mobile.Shared.Features.Common.API.Requests;
+
+public class CloseQueueRequest
+{
+    public Guid? QueueId { get; set; }
+}

@@ -1,0 +1,10 @@
+using System.Text.Json.Serialization;
+
+namespace belviTor.Mobile.Shared.Features.Common.API.Responses;
+
+public class Result
+{
+    public string ErrorMessage { get; set; } = string.Empty;
+
+    public bool IsSuccess { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace belviTor.Mobile.Shared.Features.Common.Services.WebSocket;
+
+public enum ProtocolChangedMessageType
+{
+    ProtocolPickingCompleted
+}

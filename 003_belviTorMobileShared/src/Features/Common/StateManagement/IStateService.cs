@@ -1,0 +1,6 @@
+namespace belviTor.Mobile.Shared.Features.Common.StateManagement;
+
+public interface IStateService
+{
+    void ClearState();
+}

@@ -1,0 +1,3 @@
+namespace belviTor.Mobile.Shared.Features.DataWedge.Models;
+
+public record ScannerObject(string Type, string Data);

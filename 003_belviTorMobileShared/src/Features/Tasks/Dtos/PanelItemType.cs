@@ -1,0 +1,8 @@
+namespace belviTor.Mobile.Shared.Features.Tasks.Dtos;
+
+public enum PanelItemType
+{
+    Machine,
+    Basic,
+    Other,
+}

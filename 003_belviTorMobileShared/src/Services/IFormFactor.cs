@@ -1,0 +1,7 @@
+namespace belviTor.Mobile.Shared.Services;
+
+public interface IFormFactor
+{
+    string GetFormFactor();
+    string GetPlatform();
+}
