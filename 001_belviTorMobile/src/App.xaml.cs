@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Localization;
-using belviTor.Mobile.Shared.Features.Settings.Middleware;
 using Sentry.Protocol.Envelopes;
 using Microsoft.Extensions.Configuration;
 using belviTor.Mobile.Services;

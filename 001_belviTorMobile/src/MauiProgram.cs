@@ -53,7 +53,7 @@ public static class MauiProgram
 
         builder.Services.AddLocalizationStandalone(cfg => cfg.ResourcesPath = "Resources");
 
-        builder.Services.AddHttpClient("BelvitorApi", client =>
+        builder.Services.AddHttpClient("belviTor.API", client =>
         {
             client.BaseAddress = new Uri(config["belviTor.API:BaseUrl"]!);
             client.Timeout = TimeSpan.FromSeconds(10);

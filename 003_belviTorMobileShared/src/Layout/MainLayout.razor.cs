@@ -10,7 +10,6 @@ using belviTor.Mobile.Shared.Features.Common.API;
 using belviTor.Mobile.Shared.Features.Common.API.Responses;
 using belviTor.Mobile.Shared.Features.Common.Services.WebSocket;
 using belviTor.Mobile.Shared.Features.DataWedge;
-using belviTor.Mobile.Shared.Features.DataWedge.Constants;
 using belviTor.Mobile.Shared.Features.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
@@ -19,7 +18,6 @@ using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.JSInterop;
-using static belviTor.Mobile.Shared.Components.Common.StatusSquare;
 using Task = System.Threading.Tasks.Task;
 
 namespace belviTor.Mobile.Shared.Layout;

@@ -53,7 +53,7 @@ public partial class ExtraTasks : ComponentBase, IDisposable
     protected override void OnInitialized()
     {
         base.OnInitialized();
-        MainLayout.SetPageTitle(LocCommon[CommonRes.ExtraTask], pageWithoutBottomMenu: true);
+        MainLayout.SetPageTitle(LocCommon[CommonRes.ExtraTask]);
 
         MainLayout.ContextMenuBuilder.AddMenuItem("add", LocTask[ProductionTaskRes.CreateExtraTask], () => { ShowLookupDialog(); });
     }

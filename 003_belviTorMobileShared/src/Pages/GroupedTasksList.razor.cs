@@ -63,7 +63,7 @@ public sealed class GroupedTasksList : ComponentBase, IDisposable
         base.OnInitialized();
 
         MainLayout.TooltipManager?.Tooltip.HideTooltip();
-        MainLayout.SetPageTitle(LocalizerCommon[CommonRes.GroupedTasks], isTranslateKey: true);
+        MainLayout.SetPageTitle(LocalizerCommon[CommonRes.GroupedTasks]);
         ContextMenuBuilder?.AddMenuItem("search_off", LocalizerCommon[CommonRes.ClearGroupHeader], async () =>
         {
             GroupGuid = null;

@@ -109,7 +109,7 @@ public sealed partial class ProtocolTasks : ComponentBase, IAsyncDisposable
             return;
         }
 
-        if (e.Message.Type != ProtocolChangeType.Finished)
+        if (e.Message.Type != ProtocolChangedMessageType.ProtocolPickingCompleted)
         {
             return;
         }

@@ -3,7 +3,6 @@ using belviTor.Mobile.Localization.Resources;
 using belviTor.Mobile.Shared.Components.Common.Dialogs;
 using belviTor.Mobile.Shared.Components.Common.Loaders;
 using belviTor.Mobile.Shared.Components.Tasks;
-using belviTor.Mobile.Shared.Extensions;
 using belviTor.Mobile.Shared.Features.Common;
 using belviTor.Mobile.Shared.Features.Common.API.Enums;
 using belviTor.Mobile.Shared.Features.Common.API.Requests;
@@ -353,7 +352,7 @@ public sealed partial class StorageUnitTasks : LayoutComponentBase, IDisposable
         var storageUnit = FindStorageUnitById(_parentStorageUnit, storageUnitId);
         if (storageUnit is null) return;
 
-        storageUnit.Tasks = new();
+        storageUnit.Tasks = new List<ProductionTaskDto>();
         StateHasChanged();
     }
 
@@ -458,7 +457,7 @@ public sealed partial class StorageUnitTasks : LayoutComponentBase, IDisposable
         _filterOptions = StateService.FilterOptions;
         _parentStorageUnit = StateService.ParentStorageUnit;
         _currentRequestWithFilters = StateService.LastTasksRequest;
-        _filterOptions?.SetTasksRequestAsync(_currentRequestWithFilters, updateStateSettings: false);
+        _filterOptions?.SetTasksRequestAsync(_currentRequestWithFilters, refresh: false);
         Guid = StateService.LastGuid;
     }
     #endregion

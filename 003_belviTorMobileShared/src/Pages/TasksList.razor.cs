@@ -85,7 +85,7 @@ namespace belviTor.Mobile.Shared.Pages
                 PanelItemType.Basic => LocCommon[CommonRes.TasksList],
                 _ => string.Empty
             };
-            MainLayout.SetPageTitle(titleText, isRightIcon: true);
+            MainLayout.SetPageTitle(titleText);
 
             DWScanner.Subscribe(nameof(TasksList), EventCallback.Factory.Create<ScannerObject>(this, OnZebraScan));
         }

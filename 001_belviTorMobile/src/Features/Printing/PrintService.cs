@@ -84,7 +84,7 @@ public class PrintService : IPrintService
 
             if (status.isReadyToPrint)
             {
-                resultStatus = ZebraPrinterStatus.Ready;
+                resultStatus = ZebraPrinterStatus.ReadyToPrint;
             }
             else if(status.isPaused)
             {
@@ -100,7 +100,7 @@ public class PrintService : IPrintService
             }
             else
             {
-                resultStatus = ZebraPrinterStatus.NotReady;
+                resultStatus = ZebraPrinterStatus.CannotPrint;
             }
         }
         catch (ConnectionException)
@@ -150,11 +150,11 @@ public class PrintService : IPrintService
         }
         catch (ConnectionException)
         {
-            return await Task.FromResult(ZebraPrintResultStatus.Error);
+            return await Task.FromResult(ZebraPrintResultStatus.CommunicationError);
         }
         catch (Exception)
         {
-            return await Task.FromResult(ZebraPrintResultStatus.Error);
+            return await Task.FromResult(ZebraPrintResultStatus.CommunicationError);
         }
         finally
         {

@@ -11,6 +11,7 @@ using belviTor.Mobile.Shared.Features.Account.Services;
 using belviTor.Mobile.Shared.Features.Common.API.Requests;
 using belviTor.Mobile.Shared.Features.Common.Services.Nfc;
 using belviTor.Mobile.Shared.Features.Common.Services.DeviceIdentification;
+using belviTor.Mobile.Shared.Features.Common.Services.WebSocket;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.Localization;
@@ -40,6 +41,9 @@ public sealed partial class LoginPanel : ComponentBase, IDisposable
 
     [Inject]
     public required IDeviceService DeviceService { get; set; }
+
+    [Inject]
+    public required IWebSocketService WebSocketService { get; set; }
 
     protected override void OnInitialized()
     {
@@ -87,6 +91,8 @@ public sealed partial class LoginPanel : ComponentBase, IDisposable
         }
 
         (AuthenticationStateProvider as ICustomAuthStateProvider)?.AuthenticateUser(login);
+        // Task change notifications are for a signed-in worker, so the task hub connects now.
+        _ = WebSocketService.StartAsync();
         _mainLoader.HideLoader();
         // Navigation happens whether or not the provider implements ICustomAuthStateProvider,
         // because the cast above is null-conditional.

@@ -6,6 +6,7 @@
  */
 using belviTor.Mobile.Localization.Resources;
 using belviTor.Mobile.Shared.Features.Common.API.Responses;
+using belviTor.Mobile.Shared.Features.Common.Constants.Enums;
 using belviTor.Mobile.Shared.Features.Printing;
 using belviTor.Mobile.Shared.Features.Tasks.Dtos;
 using belviTor.Mobile.Shared.Features.Tasks.Services;
@@ -62,7 +63,7 @@ public partial class PaintshopTask : ComponentBase
         );
         
         // Wyświetl komunikat o błędzie tylko jeśli coś poszło nie tak
-        if (result != PrintResult.Success)
+        if (result != ZebraPrintResultStatus.Success)
         {
             ToastService.ShowError(CommonResLoc[CommonRes.ConnectionError]);
         }

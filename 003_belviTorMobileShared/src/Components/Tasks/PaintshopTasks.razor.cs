@@ -8,10 +8,8 @@
 using belviTor.Mobile.Localization.Resources;
 using belviTor.Mobile.Shared.Features.Common.API.Requests;
 using belviTor.Mobile.Shared.Features.Common.API.Responses;
-using belviTor.Mobile.Shared.Features.Protocol.API.Requests;
 using belviTor.Mobile.Shared.Features.Tasks.Dtos;
 using belviTor.Mobile.Shared.Features.Tasks.Services;
-using belviTor.Mobile.Shared.States;
 using Blazored.Toast.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;

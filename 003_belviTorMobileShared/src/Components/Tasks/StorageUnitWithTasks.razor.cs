@@ -9,7 +9,6 @@ using belviTor.Mobile.Localization.Resources;
 using System.Threading.Tasks;
 using belviTor.Mobile.Shared.Features.Common.API.Responses;
 using MudBlazor;
-using belviTor.Mobile.Shared.Features.Common.RequestStates.Base;
 using belviTor.Mobile.Shared.Features.Common.Services.WebSocket;
 using belviTor.Mobile.Shared.Components.Common.Dialogs;
 using System.Collections.Generic;

@@ -1,6 +1,7 @@
 using belviTor.Mobile.Features.Common.Http.Services;
 using belviTor.Mobile.Localization.Resources;
 using belviTor.Mobile.Shared.Features.Common.API.Requests;
+using belviTor.Mobile.Shared.Features.Account.Services;
 using belviTor.Mobile.Shared.Features.Common.API.Responses;
 using belviTor.Mobile.Shared.Features.Common.Services.Http;
 using Microsoft.AspNetCore.Components.Authorization;

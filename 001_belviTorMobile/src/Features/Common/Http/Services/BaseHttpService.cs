@@ -7,9 +7,11 @@ using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Security.Cryptography;
 using Microsoft.Maui.Networking;
+#if ANDROID
 using Android.App;
 using Android.Content;
 using Android.Net.Wifi;
+#endif
 using NetworkInformation = Microsoft.Maui.Networking.Connectivity;
 using System.Net;
 
@@ -88,6 +90,7 @@ namespace belviTor.Mobile.Features.Common.Http.Services
 				return string.Empty;
 			}
 
+#if ANDROID
 			try
 			{
 				if (Android.App.Application.Context.GetSystemService(Context.WifiService) is not WifiManager wifiManager || wifiManager.ConnectionInfo is null)
@@ -113,6 +116,9 @@ namespace belviTor.Mobile.Features.Common.Http.Services
 			{
 				return "WiFi: failed to read RSSI: " + ex.Message;
 			}
+#else
+			return string.Empty;
+#endif
 		}
 
 		private string BuildHeadersSummary()

@@ -1,4 +1,5 @@
 using belviTor.Mobile.Shared.Features.Common.API.Enums;
+using TaskStatus = belviTor.Mobile.Shared.Features.Common.API.Enums.TaskStatus;
 
 namespace belviTor.Mobile.Shared.Features.Common.API.Requests;
 

@@ -8,3 +8,10 @@ public class Result
 
     public bool IsSuccess { get; set; }
 }
+
+public class Result<T> : Result
+{
+    public T? Value { get; set; }
+
+    public Dictionary<string, List<string>>? Errors { get; set; }
+}

@@ -1,0 +1,7 @@
+using belviTor.Mobile.Shared.Services.Permissions;
+
+namespace belviTor.Mobile.Services;
+
+public class MauiPermissionService : IPermissionService
+{
+}

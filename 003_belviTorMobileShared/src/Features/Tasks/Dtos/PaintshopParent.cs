@@ -1,0 +1,3 @@
+namespace belviTor.Mobile.Shared.Features.Tasks.Dtos;
+
+public record PaintshopParent(string? GroupIdentifier, string? Color);

@@ -1,0 +1,5 @@
+namespace belviTor.Mobile.Shared.Services.Permissions;
+
+public interface IPermissionService
+{
+}
