@@ -50,6 +50,14 @@ public static class HostRegistration
         services.AddSingleton<IDWScanner, DWScannerService>();
         services.AddTransient<IDeviceService, DeviceService>();
         services.AddTransient<IFormFactor, FormFactor>();
+
+        // Each browser tab stands for one device running the app, so what the app keeps once per
+        // process (the NFC reader, the scanner, the list states) is kept once per circuit here.
+        for (var i = 0; i < services.Count; i++)
+        {
+            if (services[i] is { Lifetime: ServiceLifetime.Singleton, ImplementationType: { } type } && type.Namespace!.StartsWith("belviTor.Mobile"))
+                services[i] = ServiceDescriptor.Scoped(services[i].ServiceType, type);
+        }
     }
 
     /// <summary>MAUI's Preferences throw off a device; this keeps them in memory for the process.</summary>
