@@ -212,7 +212,7 @@ public sealed partial class StorageUnitTasks : LayoutComponentBase, IDisposable
 
         if (result?.IsSuccess == true)
         {
-            await ReloadHierarchyAndTasksAsync(filterRequest);
+            await ReloadHierarchyAndTasksAsync(_filterOptions!.GetTasksRequest()!);
             ToastService.ShowSuccess(LocalizerTask[ProductionTaskRes.AssignedTaskMessage]);
         }
         else
