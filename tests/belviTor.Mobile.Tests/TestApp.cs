@@ -73,7 +73,7 @@ public sealed class TestApp : IAsyncDisposable
     {
         Open();
         await BadgeAsync(badge);
-        App.WaitForAssertion(() => Assert.EndsWith("/main-panel", Navigation.Uri), TimeSpan.FromSeconds(10));
+        WaitFor(() => Assert.EndsWith("/main-panel", Navigation.Uri));
         return App;
     }
 
@@ -85,7 +85,26 @@ public sealed class TestApp : IAsyncDisposable
 
     public void Navigate(string uri) => App.InvokeAsync(() => Navigation.NavigateTo(uri));
 
-    public void WaitFor(Action assertion) => App.WaitForAssertion(assertion, TimeSpan.FromSeconds(10));
+    /// <summary>Retries the assertion on the renderer's thread until it passes or 10 s have gone.</summary>
+    public void WaitFor(Action assertion)
+    {
+        var until = DateTime.UtcNow.AddSeconds(10);
+        while (true)
+        {
+            try
+            {
+                App.InvokeAsync(assertion).GetAwaiter().GetResult();
+                return;
+            }
+            catch (Exception) when (DateTime.UtcNow < until)
+            {
+                Thread.Sleep(50);
+            }
+        }
+    }
+
+    /// <summary>Finds and clicks in one go, so no render comes between.</summary>
+    public void Click(string selector) => App.InvokeAsync(() => App.Find(selector).Click()).GetAwaiter().GetResult();
 
     public async ValueTask DisposeAsync()
     {
