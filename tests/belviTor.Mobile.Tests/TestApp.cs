@@ -9,6 +9,8 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.SignalR.Client;
+using System.Reflection;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -103,13 +105,27 @@ public sealed class TestApp : IAsyncDisposable
         }
     }
 
+    /// <summary>Waits until the app's hub service is connected and a page listens to its event.</summary>
+    public void WaitForHubListener<TService>(string eventName) where TService : notnull
+    {
+        var service = Context.Services.GetRequiredService<TService>();
+        object? Field(string name) => service.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(service);
+        WaitFor(() =>
+        {
+            Assert.NotNull(Field(eventName));
+            Assert.Equal(HubConnectionState.Connected, ((HubConnection)Field("_hubConnection")!).State);
+        });
+    }
+
     /// <summary>Finds and clicks in one go, so no render comes between.</summary>
     public void Click(string selector) => App.InvokeAsync(() => App.Find(selector).Click()).GetAwaiter().GetResult();
 
     public async ValueTask DisposeAsync()
     {
         await Context.DisposeAsync();
-        await _api.StopAsync();
+        // The app's hub connections would hold a graceful stop for its whole timeout.
+        using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(1));
+        await _api.StopAsync(stop.Token);
         await _api.DisposeAsync();
     }
 }
