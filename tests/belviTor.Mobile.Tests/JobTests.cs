@@ -131,6 +131,7 @@ public class JobTests
         app.WaitFor(() => Assert.Contains("Skrzynia 2", app.App.Markup));
         await app.ScanAsync("task-7");
         app.WaitFor(() => Assert.Equal("Regał A1", app.Store.GetTaskDetails("task-7")!.CurrentPlace));
+        app.WaitFor(() => Assert.Equal(["1", "1", "0"], app.App.FindAll(".tasks-badge").Select(b => b.TextContent)));
 
         Click(app, "Rozładuj");
         app.WaitFor(() => Click(app, "Tak"));
