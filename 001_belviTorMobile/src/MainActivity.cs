@@ -42,6 +42,12 @@ namespace belviTor.Mobile
             RegisterDataWedgeReceiver();
         }
 
+        protected override void OnDestroy()
+        {
+            UnregisterReceiver(_dwIntentReceiver);
+            base.OnDestroy();
+        }
+
         protected override void OnNewIntent(Intent? intent)
         {
             base.OnNewIntent(intent);

@@ -74,10 +74,12 @@ public class RuleTests
         var scanner = new DWScannerService();
         var received = new List<string>();
         scanner.Subscribe("page", EventCallback.Factory.Create<ScannerObject>(this, s => received.Add("page:" + s.Data)));
+        scanner.Subscribe("closed", EventCallback.Factory.Create<ScannerObject>(this, s => received.Add("closed:" + s.Data)));
         scanner.Subscribe("dialog", EventCallback.Factory.Create<ScannerObject>(this, s => received.Add("dialog:" + s.Data)));
 
         scanner.MuteAllExcept("dialog");
         scanner.OnNewScan(new ScannerObject("QR", "a"));
+        scanner.Unsubscribe("closed");
         scanner.UnmuteAll();
         scanner.Unsubscribe("dialog");
         scanner.OnNewScan(new ScannerObject("QR", "b"));

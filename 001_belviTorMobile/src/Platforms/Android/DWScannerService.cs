@@ -54,6 +54,7 @@ namespace belviTor.Mobile.Platforms.Android
         public void Unsubscribe(string key)
         {
             _subscribers.TryRemove(key, out _);
+            _muted.TryRemove(key, out _);
         }
     }
 }

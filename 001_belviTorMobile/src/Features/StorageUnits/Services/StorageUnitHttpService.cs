@@ -5,6 +5,7 @@ using belviTor.Mobile.Shared.Features.Common.API.Responses;
 using belviTor.Mobile.Shared.Features.StorageUnits.Services;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.Localization;
+using System.Globalization;
 using System.Text;
 
 namespace belviTor.Mobile.Features.StorageUnits.Services;
@@ -44,7 +45,7 @@ public class StorageUnitHttpService : BaseHttpService, IStorageUnitHttpService
 
             if (value is not null)
             {
-                sb.Append($"{prop.Name}={value}&");
+                sb.Append($"{prop.Name}={Uri.EscapeDataString(Convert.ToString(value, CultureInfo.InvariantCulture)!)}&");
             }
         }
         var url = new Uri(sb.ToString(), UriKind.Relative);

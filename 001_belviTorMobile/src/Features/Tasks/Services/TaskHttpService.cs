@@ -5,6 +5,7 @@ using belviTor.Mobile.Shared.Features.Common.API.Responses;
 using belviTor.Mobile.Shared.Features.Tasks.Services;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.Localization;
+using System.Globalization;
 using System.Text;
 
 namespace belviTor.Mobile.Features.Tasks.Services;
@@ -63,7 +64,7 @@ public class TaskHttpService : BaseHttpService, ITaskHttpService
 
             if (value is not null)
             {
-                sb.Append($"{prop.Name}={value}&");
+                sb.Append($"{prop.Name}={Uri.EscapeDataString(Convert.ToString(value, CultureInfo.InvariantCulture)!)}&");
             }
         }
         var url = new Uri(sb.ToString(), UriKind.Relative);
@@ -83,7 +84,7 @@ public class TaskHttpService : BaseHttpService, ITaskHttpService
 
             if (value is not null)
             {
-                sb.Append($"{prop.Name}={value}&");
+                sb.Append($"{prop.Name}={Uri.EscapeDataString(Convert.ToString(value, CultureInfo.InvariantCulture)!)}&");
             }
         }
         var url = new Uri(sb.ToString(), UriKind.Relative);

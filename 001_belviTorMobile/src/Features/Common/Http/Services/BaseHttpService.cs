@@ -261,6 +261,7 @@ namespace belviTor.Mobile.Features.Common.Http.Services
 			var token = claim?.Value;
 			if (string.IsNullOrEmpty(token))
 			{
+				_httpClient.DefaultRequestHeaders.Authorization = null;
 				return;
 			}
 
