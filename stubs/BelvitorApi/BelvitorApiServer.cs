@@ -106,7 +106,7 @@ public static class BelvitorApiServer
         api.MapPost("/paint/finish-hanger", (FinishHangerRequest r) => store.FinishHanger(r.PaintObjectId));
         api.MapPost("/paint/repeat", (RepeatHangingRequest r) => store.RepeatHanging(r.PaintObjectId));
         api.MapPost("/paint/mark-faulty", (MarkFaultyHangerRequest r) => store.MarkFaulty(r.PaintObjectId));
-        api.MapPost("/paint/close-queue", (CloseQueueRequest _) => store.CloseQueue());
+        api.MapPost("/paint/close-queue", (CloseQueueRequest r) => store.CloseQueue(r.QueueId));
 
         return app;
     }

@@ -441,10 +441,13 @@ public class Store(Seed seed)
         hanger.Tasks.ForEach(t => t.Status = TaskStatus.ProcessError);
     });
 
-    public Result CloseQueue()
+    /// <summary>Closes the current queue (no id); the stand-in keeps that one alone, so a named queue is not found.</summary>
+    public Result CloseQueue(Guid? queueId)
     {
         lock (_lock)
         {
+            if (queueId is not null)
+                return Fail("Nie znaleziono kolejki.");
             if (_queue.Count == 0)
                 return Fail("Kolejka jest pusta.");
             _queue.ForEach(h => h.Tasks.ForEach(t => t.Status = TaskStatus.WaitingForColor));

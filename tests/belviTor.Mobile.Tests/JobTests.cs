@@ -1,6 +1,7 @@
 using AngleSharp.Dom;
 using belviTor.Mobile.Shared.Features.Common.API.Enums;
 using belviTor.Mobile.Shared.Features.Common.API.Requests;
+using belviTor.Mobile.Shared.Features.Common.Services.WebSocket;
 using belviTor.Mobile.Shared.Features.Printing;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
@@ -46,6 +47,15 @@ public class JobTests
         app.Click(".taskList__item button.complete-button");
         app.WaitFor(() => Assert.Equal(TaskStatus.Completed, StatusOf(app, "task-2")));
         app.WaitFor(() => Assert.DoesNotContain("Cięcie blachy 2 mm", app.App.Markup));
+
+        app.Navigate("/main-panel");
+        app.WaitFor(() => Assert.Null(app.HubHandlers<IWebSocketService>(nameof(IWebSocketService.TaskChanged))));
+        int Restored() => app.Context.JSInterop.Invocations.Count(i => i.Identifier == "scrollHelper.restoreScrollPosition");
+        var restored = Restored();
+        await app.ScanAsync("task-1");
+        app.WaitFor(() => Assert.EndsWith("/production-tasks/1/task-1", app.Navigation.Uri));
+        app.WaitFor(() => Assert.Equal(restored + 1, Restored())); // the page's first load is done
+        app.WaitFor(() => Assert.Contains("Cięcie profilu 40x40", Assert.Single(app.App.FindAll(".taskList__item")).TextContent));
     }
 
     [Fact]
@@ -81,6 +91,10 @@ public class JobTests
 
         app.WaitFor(() => Assert.Contains("Do wykonania: 1", app.App.Markup));
         Assert.Equal(2, new[] { "task-4", "task-5", "task-6" }.Count(t => StatusOf(app, t) == TaskStatus.Completed));
+
+        await app.StopApiAsync();
+        app.Click("button.reload");
+        app.WaitFor(() => Assert.Contains("Wystąpił błąd podczas komunikacji z serwerem.", app.App.Markup));
     }
 
     [Fact]
@@ -122,16 +136,25 @@ public class JobTests
         await using var app = await TestApp.StartAsync();
         await app.SignInAsync();
         app.Navigate("/storage-units");
+        app.WaitFor(() => Assert.Contains("Spawanie", app.App.Find(".dropdownPanel select").TextContent));
         await app.ScanAsync("hold-1");
         app.WaitFor(() => Assert.Contains("Skrzynia 1", app.App.Markup));
         app.App.FindAll("button.load-tasks-button")[1].Click();
         app.WaitFor(() => Assert.Contains("Wiercenie otworów", app.App.Markup));
+        await app.App.InvokeAsync(() => app.App.Find("#item-2").Change(true));
+        app.WaitFor(() => Assert.Empty(app.App.FindAll("button.complete-button")));
+        await app.App.InvokeAsync(() => app.App.Find("#item-1").Change(true));
+        app.WaitFor(() => Assert.Single(app.App.FindAll("button.complete-button")));
 
         await app.ScanAsync("pack-2");
         app.WaitFor(() => Assert.Contains("Skrzynia 2", app.App.Markup));
         await app.ScanAsync("task-7");
         app.WaitFor(() => Assert.Equal("Regał A1", app.Store.GetTaskDetails("task-7")!.CurrentPlace));
         app.WaitFor(() => Assert.Equal(["1", "1", "0"], app.App.FindAll(".tasks-badge").Select(b => b.TextContent)));
+        app.Click(".assign-button");
+        app.App.Find(".dialog input[type=text]").Change("pack-2");
+        app.Click(".dialog button.btn-primary");
+        app.WaitFor(() => Assert.Equal(["1", "0", "1"], app.App.FindAll(".tasks-badge").Select(b => b.TextContent)));
 
         Click(app, "Rozładuj");
         app.WaitFor(() => Click(app, "Tak"));
@@ -140,6 +163,9 @@ public class JobTests
         Click(app, "Przenieś zawartość");
         await app.ScanAsync("trs-2");
         app.WaitFor(() => Assert.Equal(["pack-1", "pack-2"], app.Store.GetStorageUnitWithTasks(new GetTasksRequest { StorageUnitGuid = "trs-2" })!.Children!.Select(c => c.Guid)));
+
+        app.Navigate("/main-panel");
+        app.WaitFor(() => Assert.Null(app.HubHandlers<IWebSocketService>(nameof(IWebSocketService.TaskChanged))));
     }
 
     [Fact]

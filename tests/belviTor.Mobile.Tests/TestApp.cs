@@ -117,6 +117,20 @@ public sealed class TestApp : IAsyncDisposable
         });
     }
 
+    /// <summary>The handlers the app's hub service holds for its event; null when no page listens.</summary>
+    public object? HubHandlers<TService>(string eventName) where TService : notnull
+    {
+        var service = Context.Services.GetRequiredService<TService>();
+        return service.GetType().GetField(eventName, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(service);
+    }
+
+    /// <summary>Takes the API stand-in down, as a server or network failure does.</summary>
+    public async Task StopApiAsync()
+    {
+        using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(1));
+        await _api.StopAsync(stop.Token);
+    }
+
     /// <summary>Finds and clicks in one go, so no render comes between.</summary>
     public void Click(string selector) => App.InvokeAsync(() => App.Find(selector).Click()).GetAwaiter().GetResult();
 

@@ -122,6 +122,8 @@ public partial class ExtraTasks : ComponentBase, IDisposable
         }
         catch (Exception)
         {
+            _mainLoader?.HideLoader();
+            ToastService.ShowError(LocCommon[CommonRes.Error_GenericApiMessage]);
         }
     }
 
@@ -169,7 +171,7 @@ public partial class ExtraTasks : ComponentBase, IDisposable
         try
         {
             var updatedTasks = (_currentTasksResponse?.Tasks?.Where(x => x.Id != task.Id)?.ToList()) ?? [];
-            _currentTasksResponse = new TaskListResponse(updatedTasks, (_currentTasksResponse?.Tasks?.Count() ?? 0) - 1);
+            _currentTasksResponse = new TaskListResponse(updatedTasks, (_currentTasksResponse?.TotalTaskCount ?? 0) - 1);
             StateHasChanged();
         }
         catch (Exception)

@@ -102,7 +102,7 @@ public sealed class GroupedTasksList : ComponentBase, IDisposable
 
     private async void OnZebraScan(ScannerObject scannerObject)
     {
-        if (scannerObject.Data?.StartsWith("task-", StringComparison.InvariantCultureIgnoreCase) == false)
+        if (scannerObject.Data?.StartsWith("task-", StringComparison.InvariantCultureIgnoreCase) != true)
         {
             ToastService.ShowError(LocalizerCommon[CommonRes.Msg_Error_InvalidScan]);
             return;
@@ -167,6 +167,8 @@ public sealed class GroupedTasksList : ComponentBase, IDisposable
 
         var result = await TaskHttpService.GetGroupedTasksAsync(request);
         _groupedTasks = result.Value?.ToList() ?? [];
+        if (!result.IsSuccess)
+            ToastService.ShowError(result.ErrorMessage ?? LocalizerCommon[CommonRes.Error_GenericApiMessage]);
 
         _mainLoader?.HideLoader();
         StateHasChanged();

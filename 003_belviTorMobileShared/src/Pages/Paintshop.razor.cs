@@ -92,7 +92,7 @@ public sealed class Paintshop : ComponentBase
 
     private async Task CloseQueueAsync()
     {
-        var request = new CloseQueueRequest { QueueId = Guid.NewGuid() };
+        var request = new CloseQueueRequest();
         var result = await PaintshopHttpService.CloseQueueAsync(request);
 
         // A failure shows the service's ErrorMessage, or the localized generic API message when

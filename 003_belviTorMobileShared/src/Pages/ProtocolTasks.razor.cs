@@ -117,11 +117,13 @@ public sealed partial class ProtocolTasks : ComponentBase, IAsyncDisposable
         await _infoDialog!.ShowDialog(string.Format(ProdTaskCommon[ProductionTaskRes.Message_SomeoneCompletedProtocolPicking], e.Message.SenderFullName), () => { });
 
         // Removes every listed task, checked or not. For example, with loaded ids 5, 6 and 7 and a
-        // message listing 5 and 6, only 7 is left.
-        _selectableTasks.RemoveAll(x => e.Message.TaskIds.Contains(x.Task.Id));
-        // The event is raised by the hub service rather than by the renderer, so the re-render is
-        // marshalled through InvokeAsync.
-        await InvokeAsync(StateHasChanged);
+        // message listing 5 and 6, only 7 is left. The event is raised by the hub service rather
+        // than by the renderer, so the change and the re-render are marshalled through InvokeAsync.
+        await InvokeAsync(() =>
+        {
+            _selectableTasks.RemoveAll(x => e.Message.TaskIds.Contains(x.Task.Id));
+            StateHasChanged();
+        });
     }
 
     protected override async Task OnAfterRenderAsync(bool firstRender)

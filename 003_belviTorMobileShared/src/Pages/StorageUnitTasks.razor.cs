@@ -341,6 +341,13 @@ public sealed partial class StorageUnitTasks : LayoutComponentBase, IDisposable
                 _showTaskUnloadButton = true;
             }
         }
+        else
+        {
+            _showTaskAssignButton = true;
+            _showTaskReloadButton = true;
+            _showTaskStatusButton = true;
+            _showTaskUnloadButton = true;
+        }
 
         await InvokeAsync(StateHasChanged);
     }
@@ -458,7 +465,7 @@ public sealed partial class StorageUnitTasks : LayoutComponentBase, IDisposable
         _parentStorageUnit = StateService.ParentStorageUnit;
         _currentRequestWithFilters = StateService.LastTasksRequest;
         _filterOptions?.SetTasksRequestAsync(_currentRequestWithFilters, refresh: false);
-        Guid = StateService.LastGuid;
+        Guid ??= StateService.LastGuid;
     }
     #endregion
 

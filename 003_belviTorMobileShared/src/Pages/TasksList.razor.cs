@@ -72,6 +72,7 @@ namespace belviTor.Mobile.Shared.Pages
         {
             SaveState();
             DWScanner.Unsubscribe(nameof(TasksList));
+            WebSocketService.TaskChanged -= OnTaskChanged;
             MainLayout.TooltipManager?.Tooltip.HideTooltip();
         }
 
@@ -112,7 +113,7 @@ namespace belviTor.Mobile.Shared.Pages
                 if (Type == PanelItemType.Basic && Guid?.StartsWith("task-", StringComparison.CurrentCultureIgnoreCase) == true)
                     await HandleTaskScanAsync(Guid);
 
-                if (Type == PanelItemType.Machine && Guid?.StartsWith("mach-", StringComparison.CurrentCultureIgnoreCase) == true)
+                else if (Type == PanelItemType.Machine && Guid?.StartsWith("mach-", StringComparison.CurrentCultureIgnoreCase) == true)
                     await HandleMachineScanAsync(Guid);
                 else if (Type == PanelItemType.Basic) await LoadTasksAsync(filterOptions?.GetTasksRequest(), true);
 
@@ -127,16 +128,19 @@ namespace belviTor.Mobile.Shared.Pages
 
         private async void OnTaskChanged(object? sender, TaskChangedEventArgs e)
         {
-            if (_taskChangedToast != null && e.Message.Recipients.Contains(_workerId))
+            await InvokeAsync(async () =>
             {
-                await _taskChangedToast.Show(e.Message.Message);
-                if (_currentTasksResponse?.Tasks.Select(x => x.Id).Contains(e.Message.TaskId) == true)
+                if (_taskChangedToast != null && e.Message.Recipients.Contains(_workerId))
                 {
-                    var refreshedTasksListForm = _currentTasksResponse?.Tasks.Where(x => x.Id != e.Message.TaskId).ToList() ?? [];
-                    _currentTasksResponse = new TaskListResponse(refreshedTasksListForm, refreshedTasksListForm.Count);
-                    await InvokeAsync(StateHasChanged);
+                    await _taskChangedToast.Show(e.Message.Message);
+                    if (_currentTasksResponse?.Tasks.Select(x => x.Id).Contains(e.Message.TaskId) == true)
+                    {
+                        var refreshedTasksListForm = _currentTasksResponse?.Tasks.Where(x => x.Id != e.Message.TaskId).ToList() ?? [];
+                        _currentTasksResponse = new TaskListResponse(refreshedTasksListForm, _currentTasksResponse!.TotalTaskCount - 1);
+                        StateHasChanged();
+                    }
                 }
-            }
+            });
         }
 
         private void ShowInitialTooltip()

@@ -201,7 +201,7 @@ public sealed partial class PaintshopTasksList : ComponentBase, IAsyncDisposable
 
     private async void OnZebraScan(ScannerObject scannerObject)
     {
-        if (scannerObject.Data?.StartsWith("task-", StringComparison.InvariantCultureIgnoreCase) == false)
+        if (scannerObject.Data?.StartsWith("task-", StringComparison.InvariantCultureIgnoreCase) != true)
         {
             ToastService.ShowError(LocalizerCommon[CommonRes.Msg_Error_InvalidScan]);
             return;
@@ -321,6 +321,7 @@ public sealed partial class PaintshopTasksList : ComponentBase, IAsyncDisposable
         request.DrawingIdentifier = _filteredDrawing;
         request.JobNumber = _filteredJob;
         request.ColorIdentifier = _filteredColor;
+        _totalSelectedTasksCount = 0;
 
         if (showLoading)
         {

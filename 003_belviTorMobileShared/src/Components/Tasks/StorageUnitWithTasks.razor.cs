@@ -16,7 +16,7 @@ using System.Linq;
 
 namespace belviTor.Mobile.Shared.Components.Tasks
 {
-    public class StorageUnitWithTasks : ComponentBase
+    public class StorageUnitWithTasks : ComponentBase, IDisposable
     {
         [Parameter] public string UniqueId { get; set; }
         [Parameter]
@@ -61,20 +61,25 @@ namespace belviTor.Mobile.Shared.Components.Tasks
             await base.OnAfterRenderAsync(firstRender);
         }
 
+        public void Dispose()
+        {
+            WebSocketService.TaskChanged -= OnTaskChanged;
+        }
+
         private async void OnTaskChanged(object? sender, TaskChangedEventArgs e)
         {
-            if (_taskChangedToast != null && e.Message.Recipients.Contains(WorkerId))
+            await InvokeAsync(async () =>
             {
-                await _taskChangedToast.Show(e.Message.Message);
-                if (ParentStorageUnit.Tasks.Select(x => x.Id).Contains(e.Message.TaskId))
+                if (_taskChangedToast != null && e.Message.Recipients.Contains(WorkerId))
                 {
-                    ParentStorageUnit.Tasks = ParentStorageUnit.Tasks.Where(x => x.Id != e.Message.TaskId).ToList();
-                    await InvokeAsync(() =>
+                    await _taskChangedToast.Show(e.Message.Message);
+                    if (ParentStorageUnit.Tasks.Select(x => x.Id).Contains(e.Message.TaskId))
                     {
+                        ParentStorageUnit.Tasks = ParentStorageUnit.Tasks.Where(x => x.Id != e.Message.TaskId).ToList();
                         StateHasChanged();
-                    });
+                    }
                 }
-            }
+            });
         }
 
         private void HandleTaskCompleted(ProductionTaskDto task)
@@ -83,6 +88,7 @@ namespace belviTor.Mobile.Shared.Components.Tasks
             {
                 var newTasks = ParentStorageUnit.Tasks.Except(new[] { task }).ToList();
                 ParentStorageUnit.Tasks = newTasks;
+                ParentStorageUnit.TasksCount--;
             }
         }
         private async Task HandleLoadTasksClicked(int storageUnitId)
@@ -107,7 +113,7 @@ namespace belviTor.Mobile.Shared.Components.Tasks
         {
             if (TaskAssigned.HasDelegate)
             {
-                await TaskAssigned.InvokeAsync();
+                await TaskAssigned.InvokeAsync(task);
             }
         }
         private async Task HandleTaskUnloadedAsync(ProductionTaskDto task)
@@ -214,6 +220,7 @@ namespace belviTor.Mobile.Shared.Components.Tasks
                 builder.AddComponentParameter(54, "ShowReloadButton", ShowReloadButton);
                 builder.AddComponentParameter(55, "ShowStatusButton", ShowStatusButton);
                 builder.AddComponentParameter(56, "ShowUnloadButton", ShowUnloadButton);
+                builder.AddComponentParameter(57, "TaskAssigned", TaskAssigned);
                 builder.CloseComponent();
             }
 
@@ -221,8 +228,8 @@ namespace belviTor.Mobile.Shared.Components.Tasks
             builder.CloseElement();
             builder.CloseElement();
 
-            builder.OpenComponent<TaskChangedToast>(57);
-            builder.AddComponentReferenceCapture(58, value => _taskChangedToast = (TaskChangedToast)value);
+            builder.OpenComponent<TaskChangedToast>(58);
+            builder.AddComponentReferenceCapture(59, value => _taskChangedToast = (TaskChangedToast)value);
             builder.CloseComponent();
         }
     }

@@ -115,6 +115,7 @@ namespace belviTor.Mobile.Shared.Components.Tasks
                 }
 
                 await LoadProductionLinesAsync();
+                StateHasChanged();
             }
 
             await base.OnAfterRenderAsync(firstRender);

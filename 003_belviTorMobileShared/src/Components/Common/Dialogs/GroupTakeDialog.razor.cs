@@ -172,7 +172,7 @@ public class GroupTakeDialog : ComponentBase
         // clear before validationl
         showValidationError = false;
 
-        if (!takeWholeGroup && quantity <= 0)
+        if (!takeWholeGroup && (quantity <= 0 || quantity > _groupTask.CurrentTasksCount))
         {
             showValidationError = true;
             StateHasChanged();

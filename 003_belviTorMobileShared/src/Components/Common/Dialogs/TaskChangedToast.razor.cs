@@ -7,6 +7,7 @@ public class TaskChangedToast : ComponentBase
 {
     private string Message { get; set; } = string.Empty;
     private bool isVisible = false;
+    private int showCount;
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -28,13 +29,15 @@ public class TaskChangedToast : ComponentBase
 
     public async Task Show(string message)
     {
+        var show = ++showCount;
         Message = message;
         isVisible = true;
         await InvokeAsync(StateHasChanged);
 
-        // Wait and auto hide
+        // Wait and auto hide, unless a newer message is shown meanwhile
         await Task.Delay(TimeSpan.FromSeconds(TOAST_DURATION_SECONDS));
-        await Hide();
+        if (show == showCount)
+            await Hide();
     }
 
     public async Task Hide()
