@@ -112,7 +112,7 @@ public sealed class TestApp : IAsyncDisposable
         object? Field(string name) => service.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(service);
         WaitFor(() =>
         {
-            Assert.NotNull(Field(eventName));
+            Assert.NotNull(HubHandlers<TService>(eventName));
             Assert.Equal(HubConnectionState.Connected, ((HubConnection)Field("_hubConnection")!).State);
         });
     }
