@@ -49,7 +49,7 @@ public class JobTests
         app.WaitFor(() => Assert.DoesNotContain("Cięcie blachy 2 mm", app.App.Markup));
 
         app.Navigate("/main-panel");
-        app.WaitFor(() => Assert.Null(app.HubHandlers<IWebSocketService>(nameof(IWebSocketService.TaskChanged))));
+        app.WaitFor(() => Assert.Null(app.HubField<IWebSocketService>(nameof(IWebSocketService.TaskChanged))));
         int Restored() => app.Context.JSInterop.Invocations.Count(i => i.Identifier == "scrollHelper.restoreScrollPosition");
         var restored = Restored();
         await app.ScanAsync("task-1");
@@ -165,7 +165,7 @@ public class JobTests
         app.WaitFor(() => Assert.Equal(["pack-1", "pack-2"], app.Store.GetStorageUnitWithTasks(new GetTasksRequest { StorageUnitGuid = "trs-2" })!.Children!.Select(c => c.Guid)));
 
         app.Navigate("/main-panel");
-        app.WaitFor(() => Assert.Null(app.HubHandlers<IWebSocketService>(nameof(IWebSocketService.TaskChanged))));
+        app.WaitFor(() => Assert.Null(app.HubField<IWebSocketService>(nameof(IWebSocketService.TaskChanged))));
     }
 
     [Fact]

@@ -108,25 +108,24 @@ public sealed class TestApp : IAsyncDisposable
     /// <summary>Waits until the app's hub service is connected and a page listens to its event.</summary>
     public void WaitForHubListener<TService>(string eventName) where TService : notnull
     {
-        var service = Context.Services.GetRequiredService<TService>();
-        object? Field(string name) => service.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(service);
         WaitFor(() =>
         {
-            Assert.NotNull(HubHandlers<TService>(eventName));
-            Assert.Equal(HubConnectionState.Connected, ((HubConnection)Field("_hubConnection")!).State);
+            Assert.NotNull(HubField<TService>(eventName));
+            Assert.Equal(HubConnectionState.Connected, ((HubConnection)HubField<TService>("_hubConnection")!).State);
         });
     }
 
-    /// <summary>The handlers the app's hub service holds for its event; null when no page listens.</summary>
-    public object? HubHandlers<TService>(string eventName) where TService : notnull
+    /// <summary>A private field of the app's hub service: an event's handlers (null when no page listens) or its connection.</summary>
+    public object? HubField<TService>(string name) where TService : notnull
     {
         var service = Context.Services.GetRequiredService<TService>();
-        return service.GetType().GetField(eventName, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(service);
+        return service.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(service);
     }
 
     /// <summary>Takes the API stand-in down, as a server or network failure does.</summary>
     public async Task StopApiAsync()
     {
+        // The app's hub connections would hold a graceful stop for its whole timeout.
         using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(1));
         await _api.StopAsync(stop.Token);
     }
@@ -137,9 +136,7 @@ public sealed class TestApp : IAsyncDisposable
     public async ValueTask DisposeAsync()
     {
         await Context.DisposeAsync();
-        // The app's hub connections would hold a graceful stop for its whole timeout.
-        using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(1));
-        await _api.StopAsync(stop.Token);
+        await StopApiAsync();
         await _api.DisposeAsync();
     }
 }
