@@ -27,7 +27,7 @@ public class PrintService : IPrintService
         _logger = logger;
         // Prefill from preferences
         string ip = Microsoft.Maui.Storage.Preferences.Get("PrinterIp", string.Empty);
-        int port = Microsoft.Maui.Storage.Preferences.Get("PrinterPort", 9100);
+        int port = Microsoft.Maui.Storage.Preferences.Get("PrinterPort", Shared.Features.Common.Constants.Zebra.DEFAULT_ZPL_TCP_PORT);
         SetCurrentPrinter(ip, port);
         _ = Task.Run(async () =>
         {
@@ -120,7 +120,7 @@ public class PrintService : IPrintService
     }
 
     /// <summary>
-    /// Drukuje ZPL z earlier default ZPL template.
+    /// Drukuje etykietę z domyślnego szablonu ZPL.
     /// </summary>
     public async Task<ZebraPrintResultStatus> PrintDefaultZplAsync(string barcode, string drawingIdentifier = null,
         string color = null, string job = null, int? tasksCount = null, string productionLine = null)
@@ -146,15 +146,15 @@ public class PrintService : IPrintService
                     .Replace("@@tasksCount", string.Empty, StringComparison.CurrentCultureIgnoreCase);
             }
             await Task.Run(() => connection.Write(Encoding.UTF8.GetBytes(zplData)));
-            return await Task.FromResult(ZebraPrintResultStatus.Success);
+            return ZebraPrintResultStatus.Success;
         }
         catch (ConnectionException)
         {
-            return await Task.FromResult(ZebraPrintResultStatus.CommunicationError);
+            return ZebraPrintResultStatus.CommunicationError;
         }
         catch (Exception)
         {
-            return await Task.FromResult(ZebraPrintResultStatus.CommunicationError);
+            return ZebraPrintResultStatus.CommunicationError;
         }
         finally
         {

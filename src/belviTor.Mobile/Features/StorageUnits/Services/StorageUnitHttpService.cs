@@ -22,9 +22,7 @@ public class StorageUnitHttpService : BaseHttpService, IStorageUnitHttpService
     {
         var url = new Uri($"{_apiPrefix}/change-location", UriKind.Relative);
 
-        var response = await PostAsync<ChangeStorageUnitLocationRequest, StorageUnitDto>(url, request);
-
-        return response;
+        return await PostAsync<ChangeStorageUnitLocationRequest, StorageUnitDto>(url, request);
     }
 
     public async Task<StorageUnitDto?> GetStorageUnitDetailsAsync(GetByGuidRequest request)
@@ -50,26 +48,20 @@ public class StorageUnitHttpService : BaseHttpService, IStorageUnitHttpService
         }
         var url = new Uri(sb.ToString(), UriKind.Relative);
 
-        var response = await GetAsync<GetTasksRequest, StorageUnitDto>(url, request);
-
-        return response;
+        return await GetAsync<GetTasksRequest, StorageUnitDto>(url, request);
     }
 
     public async Task<Result> ShiftStorageUnitContentAsync(ShiftStorageUnitContentRequest request)
     {
         var url = new Uri($"{_apiPrefix}/shift", UriKind.Relative);
 
-        var response = await PostAsync(url, request);
-
-        return response;
+        return await PostAsync(url, request);
     }
 
     public async Task<Result> UnloadStorageUnitAsync(GetByGuidRequest request)
     {
         var url = new Uri($"{_apiPrefix}/unload", UriKind.Relative);
 
-        var response = await PostAsync(url, request);
-
-        return response;
+        return await PostAsync(url, request);
     }
 }

@@ -21,18 +21,14 @@ public class TaskHttpService : BaseHttpService, ITaskHttpService
     {
         var url = new Uri($"{_apiPrefix}/assign-to-machine", UriKind.Relative);
 
-        var response = await PostAsync(url, request);
-
-        return response;
+        return await PostAsync(url, request);
     }
 
     public async Task<Result> AssignTaskToStorageUnitAsync(AssignTaskToStorageUnitRequest request)
     {
         var url = new Uri($"{_apiPrefix}/assign-to-storage-unit", UriKind.Relative);
 
-        var response = await PostAsync(url, request);
-
-        return response;
+        return await PostAsync(url, request);
     }
 
     public async Task<Result> ChangeGroupStatusAsync(ChangeGroupStatusRequest request)
@@ -40,18 +36,14 @@ public class TaskHttpService : BaseHttpService, ITaskHttpService
 
         var url = new Uri($"{_apiPrefix}/change-group-status", UriKind.Relative);
 
-        var response = await PostAsync(url, request);
-
-        return response;
+        return await PostAsync(url, request);
     }
 
     public async Task<Result> ChangeStatusAsync(ChangeTaskStatusRequest request)
     {
         var url = new Uri($"{_apiPrefix}/change-status", UriKind.Relative);
 
-        var response = await PostAsync(url, request);
-
-        return response;
+        return await PostAsync(url, request);
     }
 
     public async Task<TaskListResponse> GetAllTasksAsync(GetTasksRequest request)
@@ -89,9 +81,7 @@ public class TaskHttpService : BaseHttpService, ITaskHttpService
         }
         var url = new Uri(sb.ToString(), UriKind.Relative);
 
-        var result = await GetAsync<GetTasksRequest, IEnumerable<GroupTasksDto>>(url, request);
-
-        return result;
+        return await GetAsync<GetTasksRequest, IEnumerable<GroupTasksDto>>(url, request);
     }
 
     public async Task<Result<TaskGroupDto>> GetGroupDetailsAsync(GetByGuidRequest request)
@@ -99,9 +89,7 @@ public class TaskHttpService : BaseHttpService, ITaskHttpService
 
         var url = new Uri($"{_apiPrefix}/groups/details?guid={request.Guid}", UriKind.Relative);
 
-        var response = await GetAsync<GetByGuidRequest, TaskGroupDto>(url, request);
-
-        return response;
+        return await GetAsync<GetByGuidRequest, TaskGroupDto>(url, request);
     }
 
     public Task<Result<ProductionTaskDto>> GetTaskDetailsAsync(GetByGuidRequest request)
@@ -115,27 +103,21 @@ public class TaskHttpService : BaseHttpService, ITaskHttpService
     {
         var url = new Uri($"{_apiPrefix}/history?guid={req.Guid}", UriKind.Relative);
 
-        var result = await GetAsync<GetByGuidRequest, IEnumerable<TaskMachineAssignmentHistoryDto>>(url, req);
-
-        return result;
+        return await GetAsync<GetByGuidRequest, IEnumerable<TaskMachineAssignmentHistoryDto>>(url, req);
     }
 
     public async Task<Result> UnloadTaskFromStorageUnitAsync(GetByGuidRequest request)
     {
         var url = new Uri($"{_apiPrefix}/unload-from-storage-unit", UriKind.Relative);
 
-        var response = await PostAsync(url, request);
-
-        return response;
+        return await PostAsync(url, request);
     }
 
     public async Task<Result<ProductionTaskDto>> CreateExtraTask(CreateExtraTaskRequest request)
     {
         var url = new Uri($"{_apiPrefix}/extra", UriKind.Relative);
 
-        var response = await PostAsync<CreateExtraTaskRequest, ProductionTaskDto>(url, request);
-
-        return response;
+        return await PostAsync<CreateExtraTaskRequest, ProductionTaskDto>(url, request);
     }
     public Task<Result<IEnumerable<ExtraTaskTypeDto>>> GetExtraTaskTypes()
     {
@@ -147,8 +129,6 @@ public class TaskHttpService : BaseHttpService, ITaskHttpService
     {
         var url = new Uri($"{_apiPrefix}/change-worker-status", UriKind.Relative);
 
-        var response = await PostAsync<ChangeWorkerStatusRequest, ProductionTaskDto>(url, request);
-
-        return response;
+        return await PostAsync<ChangeWorkerStatusRequest, ProductionTaskDto>(url, request);
     }
 }

@@ -12,7 +12,6 @@ using Android.App;
 using Android.Content;
 using Android.Net.Wifi;
 #endif
-using NetworkInformation = Microsoft.Maui.Networking.Connectivity;
 using System.Net;
 
 namespace belviTor.Mobile.Features.Common.Http.Services
@@ -67,13 +66,13 @@ namespace belviTor.Mobile.Features.Common.Http.Services
 
 		private static string BuildNetworkAccessSummary()
 		{
-			var access = NetworkInformation.Current.NetworkAccess;
+			var access = Connectivity.Current.NetworkAccess;
 			return $"NetworkAccess={access}";
 		}
 
 		private static string BuildProfileSummary()
 		{
-			var profiles = NetworkInformation.Current.ConnectionProfiles;
+			var profiles = Connectivity.Current.ConnectionProfiles;
 			if (profiles is null || !profiles.Any())
 			{
 				return string.Empty;
@@ -84,7 +83,7 @@ namespace belviTor.Mobile.Features.Common.Http.Services
 
 		private static async Task<string> BuildWifiSummaryAsync()
 		{
-			var profiles = NetworkInformation.Current.ConnectionProfiles;
+			var profiles = Connectivity.Current.ConnectionProfiles;
 			if (!profiles.Contains(ConnectionProfile.WiFi))
 			{
 				return string.Empty;
