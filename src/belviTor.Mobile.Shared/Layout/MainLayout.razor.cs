@@ -4,7 +4,6 @@ using Blazored.Toast.Configuration;
 using Blazored.Toast.Services;
 using belviTor.Mobile.Shared.Components.Common.Controls;
 using belviTor.Mobile.Shared.Components.Common.Dialogs;
-using belviTor.Mobile.Shared.Features.Account;
 using belviTor.Mobile.Shared.Features.Common;
 using belviTor.Mobile.Shared.Features.Common.API;
 using belviTor.Mobile.Shared.Features.Common.API.Responses;
@@ -55,7 +54,7 @@ public class MainLayout : LayoutComponentBase
 
     protected override async Task OnInitializedAsync()
     {
-        var authState = await ((ICustomAuthStateProvider)AuthenticationStateProvider).GetAuthenticationStateAsync();
+        var authState = await AuthenticationStateProvider.GetAuthenticationStateAsync();
         _user = authState.User;
         await base.OnInitializedAsync();
     }

@@ -35,7 +35,7 @@ public class NavMenu : ComponentBase
             __builder2.AddAttribute(17, "ChildContent", (RenderFragment)(__builder3 =>
             {
                 __builder3.AddMarkupContent(18, "<span class=\"bi bi-box-arrow-right-nav-menu\" aria-hidden=\"true\" b-vb2g2zwi2e></span> ");
-                __builder3.AddContent(19, (string)Loc[CommonRes.Logout]);
+                __builder3.AddContent(19, Loc[CommonRes.Logout]);
             }));
             __builder2.CloseComponent();
             __builder2.CloseElement();

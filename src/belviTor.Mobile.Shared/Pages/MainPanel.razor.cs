@@ -9,10 +9,10 @@
  */
 using belviTor.Mobile.Localization.Resources;
 using belviTor.Mobile.Shared.Components.Common.Loaders;
-using belviTor.Mobile.Shared.Features.Account;
 using belviTor.Mobile.Shared.Features.Common;
 using belviTor.Mobile.Shared.Features.Common.API.Enums;
 using belviTor.Mobile.Shared.Features.Common.API.Requests;
+using belviTor.Mobile.Shared.Features.Common.Constants;
 using belviTor.Mobile.Shared.Features.Common.StateManagement;
 using belviTor.Mobile.Shared.Features.DataWedge.Models;
 using belviTor.Mobile.Shared.Features.DataWedge.Services;
@@ -91,7 +91,7 @@ public sealed class MainPanel : ComponentBase, IDisposable
 
         // Called after every render, not only the first; when TooltipManager is null nothing is
         // shown.
-        MainLayout.TooltipManager?.ShowTutorialTooltip("MainPanel", CommonLoc[CommonRes.Tooltip_MainPanel], TimeSpan.FromSeconds(5));
+        MainLayout.TooltipManager?.ShowTutorialTooltip("MainPanel", CommonLoc[CommonRes.Tooltip_MainPanel], TimeSpan.FromSeconds(Tooltip.DEFAULT_TOOLTIP_DURATION));
 
         base.OnAfterRender(firstRender);
     }
@@ -118,7 +118,7 @@ public sealed class MainPanel : ComponentBase, IDisposable
 
         // Three tiles share /storage-units. The Basic and Machine tiles put their PanelItemType
         // into the route as a number, the same form the scan handler builds.
-        _panelItems = new List<PanelItem>(10)
+        _panelItems = new List<PanelItem>
         {
             new PanelItem { Name = CommonLoc[CommonRes.TasksList], IconPath = "all.svg", PanelItemType = PanelItemType.Basic, NavigationPage = $"/production-tasks/{(int)PanelItemType.Basic}" },
             new PanelItem { Name = CommonLoc[CommonRes.GroupedTasks], IconPath = "group.png", PanelItemType = PanelItemType.Other, NavigationPage = "/grouped-tasks" },
@@ -132,7 +132,7 @@ public sealed class MainPanel : ComponentBase, IDisposable
             new PanelItem { Name = CommonLoc[CommonRes.ExtraTask], IconPath = "add_task.svg", PanelItemType = PanelItemType.Other, NavigationPage = "/extra-tasks" }
         };
 
-        var authState = await ((ICustomAuthStateProvider)AuthenticationStateProvider).GetAuthenticationStateAsync();
+        var authState = await AuthenticationStateProvider.GetAuthenticationStateAsync();
         _user = authState.User;
         // Inserts the user's "FullName" claim into the localized Welcome_WithName format.
         MainLayout.SetPageTitle(string.Format(CommonLoc[CommonRes.Welcome_WithName], _user?.FindFirst("FullName")!.Value));

@@ -9,6 +9,7 @@
  */
 using belviTor.Mobile.Localization.Resources;
 using belviTor.Mobile.Shared.Components.Common.Loaders;
+using belviTor.Mobile.Shared.Features.Common.Constants;
 using belviTor.Mobile.Shared.Features.Common.Constants.Enums;
 using belviTor.Mobile.Shared.Features.Printing;
 using belviTor.Mobile.Shared.Layout;
@@ -42,7 +43,7 @@ namespace belviTor.Mobile.Shared.Pages
 		/// OnInitialized overwrites this with the stored preference. The initializer value matches
 		/// the default used for that read.
 		/// </summary>
-		int printerPort = 9100;
+		int printerPort = Zebra.DEFAULT_ZPL_TCP_PORT;
 		/// <summary>
 		/// msg and statusIcon stay empty and null until the first test, so before then the status
 		/// block renders only an empty heading.
@@ -61,8 +62,8 @@ namespace belviTor.Mobile.Shared.Pages
 		{
 			MainLayout.SetPageTitle(LocCommon[nameof(CommonRes.PrinterSettingsTitle)], true);
 
-			printerIp = Preferences.Get($"PrinterIp", string.Empty);
-			printerPort = Preferences.Get($"PrinterPort", 9100);
+			printerIp = Preferences.Get("PrinterIp", string.Empty);
+			printerPort = Preferences.Get("PrinterPort", Zebra.DEFAULT_ZPL_TCP_PORT);
 			base.OnInitialized();
 		}
 
@@ -103,8 +104,8 @@ namespace belviTor.Mobile.Shared.Pages
 		/// </summary>
 		static void SavePreferences(string ip, int port)
 		{
-			Preferences.Set($"PrinterIp", ip);
-			Preferences.Set($"PrinterPort", port);
+			Preferences.Set("PrinterIp", ip);
+			Preferences.Set("PrinterPort", port);
 		}
 
 		/// <summary>
@@ -138,7 +139,7 @@ namespace belviTor.Mobile.Shared.Pages
 			builder.AddAttribute(5, "class", "form-group");
 			builder.OpenElement(6, "label");
 			builder.AddAttribute(7, "for", "printerIp");
-			builder.AddContent(8, (string)LocCommon[nameof(CommonRes.IP)]);
+			builder.AddContent(8, LocCommon[nameof(CommonRes.IP)]);
 			builder.CloseElement();
 			builder.OpenElement(9, "input");
 			builder.AddAttribute(10, "type", "text");
@@ -155,7 +156,7 @@ namespace belviTor.Mobile.Shared.Pages
 			builder.AddAttribute(15, "class", "form-group");
 			builder.OpenElement(16, "label");
 			builder.AddAttribute(17, "for", "printerPort");
-			builder.AddContent(18, (string)LocCommon[nameof(CommonRes.Port)]);
+			builder.AddContent(18, LocCommon[nameof(CommonRes.Port)]);
 			builder.CloseElement();
 			builder.OpenElement(19, "input");
 			builder.AddAttribute(20, "type", "number");
@@ -173,7 +174,7 @@ namespace belviTor.Mobile.Shared.Pages
 			builder.OpenElement(24, "button");
 			builder.AddAttribute(25, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, TestPrinterConnectivityAsync));
 			builder.AddAttribute(26, "disabled", isLoading);
-			builder.AddContent(27, (string)LocCommon[nameof(CommonRes.SavePrinter)]);
+			builder.AddContent(27, LocCommon[nameof(CommonRes.SavePrinter)]);
 			builder.CloseElement();
 
 			builder.OpenElement(28, "div");

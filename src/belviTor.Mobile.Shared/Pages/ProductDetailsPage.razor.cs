@@ -12,6 +12,7 @@ using belviTor.Mobile.Shared.Components.Common.Loaders;
 using belviTor.Mobile.Shared.Components.Tasks;
 using belviTor.Mobile.Shared.Features.Common.API.Requests;
 using belviTor.Mobile.Shared.Features.Common.API.Responses;
+using belviTor.Mobile.Shared.Features.Common.Constants;
 using belviTor.Mobile.Shared.Features.DataWedge.Models;
 using belviTor.Mobile.Shared.Features.DataWedge.Services;
 using belviTor.Mobile.Shared.Features.Tasks.Services;
@@ -95,7 +96,7 @@ namespace belviTor.Mobile.Shared.Pages
 			{
 				// Shown only on the first render, for five seconds, through the layout's tooltip
 				// manager when one exists.
-				MainLayout.TooltipManager?.ShowTutorialTooltip("Tooltip_Product_FirstLaunch", LocCommon[nameof(CommonRes.Tooltip_Product_FirstLaunch)], TimeSpan.FromSeconds(5));
+				MainLayout.TooltipManager?.ShowTutorialTooltip("Tooltip_Product_FirstLaunch", LocCommon[nameof(CommonRes.Tooltip_Product_FirstLaunch)], TimeSpan.FromSeconds(Tooltip.DEFAULT_TOOLTIP_DURATION));
 			}
 
 			base.OnAfterRender(firstRender);

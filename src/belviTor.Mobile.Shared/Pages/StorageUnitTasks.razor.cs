@@ -7,6 +7,7 @@ using belviTor.Mobile.Shared.Features.Common;
 using belviTor.Mobile.Shared.Features.Common.API.Enums;
 using belviTor.Mobile.Shared.Features.Common.API.Requests;
 using belviTor.Mobile.Shared.Features.Common.API.Responses;
+using belviTor.Mobile.Shared.Features.Common.Constants;
 using belviTor.Mobile.Shared.Features.Common.StateManagement;
 using belviTor.Mobile.Shared.Features.DataWedge.Models;
 using belviTor.Mobile.Shared.Features.DataWedge.Services;
@@ -119,7 +120,7 @@ public sealed partial class StorageUnitTasks : LayoutComponentBase, IDisposable
 
             //Display Tooltip for first use
             MainLayout.TooltipManager?.ShowTooltip("Tooltip_StorageUnits_FirstLaunch",
-                LocalizerCommon[CommonRes.Tooltip_StorageUnits_FirstLaunch], TimeSpan.FromSeconds(2));
+                LocalizerCommon[CommonRes.Tooltip_StorageUnits_FirstLaunch], TimeSpan.FromSeconds(Tooltip.SHORT_TOOLTIP_DURATION));
         }
     }
 
@@ -311,8 +312,7 @@ public sealed partial class StorageUnitTasks : LayoutComponentBase, IDisposable
         }
 
         ToastService.ShowSuccess(LocalizerCommon[CommonRes.Msg_StorageUnitUnloaded]);
-        var refreshedHierarchy = await StorageUnitHttpService.GetStorageUnitDetailsAsync(new GetByGuidRequest(_parentStorageUnit?.Guid!));
-        _parentStorageUnit = refreshedHierarchy;
+        _parentStorageUnit = await StorageUnitHttpService.GetStorageUnitDetailsAsync(new GetByGuidRequest(_parentStorageUnit?.Guid!));
     }
     #endregion
 

@@ -6,6 +6,7 @@ using belviTor.Mobile.Shared.Components.Tasks;
 using belviTor.Mobile.Shared.Features.Common;
 using belviTor.Mobile.Shared.Features.Common.API.Requests;
 using belviTor.Mobile.Shared.Features.Common.API.Responses;
+using belviTor.Mobile.Shared.Features.Common.Constants.Enums;
 using belviTor.Mobile.Shared.Features.Printing;
 using belviTor.Mobile.Shared.Features.Tasks.Services;
 using belviTor.Mobile.Shared.Layout;
@@ -95,7 +96,7 @@ public sealed class TaskDetails : LayoutComponentBase, IDisposable
     if (_currentTask is null)
       return;
 
-    int printResult = (int)await PrintService.PrintDefaultZplAsync(
+    var printResult = await PrintService.PrintDefaultZplAsync(
       _currentTask.GroupGuid ?? _currentTask.Guid,
       _currentTask.DrawingIdentifier,
       _currentTask.ColorColor,
@@ -104,7 +105,7 @@ public sealed class TaskDetails : LayoutComponentBase, IDisposable
       _currentTask.ProductionLineName
     );
 
-    if (printResult != 0)
+    if (printResult != ZebraPrintResultStatus.Success)
       ToastService.ShowError(LocCommon[CommonRes.ConnectionError]);
   }
 

@@ -5,6 +5,7 @@ using belviTor.Mobile.Shared.Components.Tasks;
 using belviTor.Mobile.Shared.Features.Common.API.Enums;
 using belviTor.Mobile.Shared.Features.Common.API.Requests;
 using belviTor.Mobile.Shared.Features.Common.API.Responses;
+using belviTor.Mobile.Shared.Features.Common.Constants;
 using belviTor.Mobile.Shared.Features.Common.Services.WebSocket;
 using belviTor.Mobile.Shared.Features.Common.StateManagement;
 using belviTor.Mobile.Shared.Features.DataWedge.Models;
@@ -147,10 +148,10 @@ namespace belviTor.Mobile.Shared.Pages
         {
             if (Type == PanelItemType.Machine)
             {
-                MainLayout.TooltipManager?.ShowTutorialTooltip("Tooltip_Machines_FirstLaunch", LocCommon[CommonRes.Tooltip_Machines_FirstLaunch], TimeSpan.FromSeconds(5));
+                MainLayout.TooltipManager?.ShowTutorialTooltip("Tooltip_Machines_FirstLaunch", LocCommon[CommonRes.Tooltip_Machines_FirstLaunch], TimeSpan.FromSeconds(Tooltip.DEFAULT_TOOLTIP_DURATION));
                 return;
             }
-            MainLayout.TooltipManager?.ShowTutorialTooltip("Tooltip_TasksList_FirstLaunch", LocCommon[CommonRes.Tooltip_TasksList_FirstLaunch], TimeSpan.FromSeconds(5));
+            MainLayout.TooltipManager?.ShowTutorialTooltip("Tooltip_TasksList_FirstLaunch", LocCommon[CommonRes.Tooltip_TasksList_FirstLaunch], TimeSpan.FromSeconds(Tooltip.DEFAULT_TOOLTIP_DURATION));
         }
 
         private async void OnZebraScan(ScannerObject scannerObject)
@@ -221,7 +222,7 @@ namespace belviTor.Mobile.Shared.Pages
             var tasksRequest = filterOptions!.GetTasksRequest();
             tasksRequest.MachineGuid = null;
             tasksRequest.StatusEnum = null;
-            var assignRequest = new AssignTaskToMachineRequest
+            return new AssignTaskToMachineRequest
             {
                 TaskGuid = taskGuid,
                 MachineGuid = _currentMachineResponse!.Guid,
@@ -230,7 +231,6 @@ namespace belviTor.Mobile.Shared.Pages
                 TasksCount = groupTakeResult.TakeWholeGroup ? null : groupTakeResult.Quantity,
                 TasksRequest = tasksRequest
             };
-            return assignRequest;
         }
 
         private AssignTaskToMachineRequest BuildSingleAssignRequest(string taskGuid) => new()
@@ -358,8 +358,7 @@ namespace belviTor.Mobile.Shared.Pages
                 var remainingTasks = _currentTasksResponse.Tasks
                     .Where(t => t.Id != task.Id)
                     .ToList();
-                var updatedResponse = new TaskListResponse(remainingTasks, _currentTasksResponse.TotalTaskCount - 1);
-                _currentTasksResponse = updatedResponse;
+                _currentTasksResponse = new TaskListResponse(remainingTasks, _currentTasksResponse.TotalTaskCount - 1);
                 ToastService.ShowSuccess(LocProdTask[ProductionTaskRes.TaskStatusChanged_Success]);
             }
         }

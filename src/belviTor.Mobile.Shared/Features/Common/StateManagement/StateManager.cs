@@ -21,7 +21,7 @@ public class StateManager
 
     public void ClearState<T>() where T : IStateService
     {
-        _registeredServices.FirstOrDefault(_registeredServices => _registeredServices.GetType() == typeof(T))?.ClearState();
+        _registeredServices.FirstOrDefault(service => service.GetType() == typeof(T))?.ClearState();
     }
 
     private IList<IStateService> AllStateServices
