@@ -18,7 +18,7 @@ using TaskStatus = belviTor.Mobile.Shared.Features.Common.API.Enums.TaskStatus;
 
 namespace belviTor.Mobile.Tests;
 
-/// <summary>The rules, branches and error paths the jobs rest on.</summary>
+/// <summary>The rules, branches and error paths the workflows rest on.</summary>
 public class RuleTests
 {
     [Theory]

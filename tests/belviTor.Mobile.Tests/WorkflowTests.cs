@@ -9,8 +9,8 @@ using TaskStatus = belviTor.Mobile.Shared.Features.Common.API.Enums.TaskStatus;
 
 namespace belviTor.Mobile.Tests;
 
-/// <summary>One test for each job of the app, as a worker does it, against the API stand-in.</summary>
-public class JobTests
+/// <summary>One test for each of the app's workflows, as a worker goes through it, against the API stand-in.</summary>
+public class WorkflowTests
 {
     private static void Click(TestApp app, string text) =>
         app.App.InvokeAsync(() => app.App.FindAll("button, a").First(e => e.TextContent.Contains(text)).Click()).GetAwaiter().GetResult();
