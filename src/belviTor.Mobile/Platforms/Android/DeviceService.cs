@@ -16,17 +16,17 @@ namespace belviTor.Mobile.Platforms.Android
         {
             var result = String.Empty;
 
-            var manufactorer = global::Android.OS.Build.Manufacturer ?? "-";
+            var manufacturer = global::Android.OS.Build.Manufacturer ?? "-";
             var model = global::Android.OS.Build.Model ?? "-";
             var name = global::Android.Provider.Settings.Global.GetString(Microsoft.Maui.ApplicationModel.Platform.CurrentActivity?.ContentResolver, global::Android.Provider.Settings.Global.DeviceName);
 
-            if (model.StartsWith(manufactorer, StringComparison.CurrentCultureIgnoreCase))
+            if (model.StartsWith(manufacturer, StringComparison.CurrentCultureIgnoreCase))
             {
                 result = model;
             }
             else
             {
-                result = manufactorer + " " + model;
+                result = manufacturer + " " + model;
             }
 
             if (!String.IsNullOrWhiteSpace(name))

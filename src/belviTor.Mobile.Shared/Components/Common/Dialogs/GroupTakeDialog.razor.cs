@@ -169,7 +169,7 @@ public class GroupTakeDialog : ComponentBase
 
     private async Task HandleSubmit()
     {
-        // clear before validationl
+        // clear before validation
         showValidationError = false;
 
         if (!takeWholeGroup && (quantity <= 0 || quantity > _groupTask.CurrentTasksCount))
